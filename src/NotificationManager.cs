@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class NotificationManager : MonoBehaviour {
+	public static void Create(string title, string spriteName, bool dark = false) {
+		
+		bool flip = false;
+		
+		if(Application.loadedLevelName == "Menu"){
+			flip = false;
+		}
+		else{
+			flip = true;
+		}
+		
+		Transform uiTop = null;
+        if(UICamera.currentCamera == null){
+            return;
+        }
+        foreach(Transform t in UICamera.currentCamera.transform){
+			
+			if(!flip){
+				if((t.GetComponent<UIAnchor>() != null) && (t.GetComponent<UIAnchor>().side == UIAnchor.Side.Top)){
+					uiTop = t;
+					break;
+				}
+			}
+			else{
+				if((t.GetComponent<UIAnchor>() != null) && (t.GetComponent<UIAnchor>().side == UIAnchor.Side.Bottom)){
+					uiTop = t;
+					break;
+				}
+			}
+		}
+
+        GameObject go = (GameObject)Instantiate(Resources.Load("Prefabs/NotificationPanel"));
+        go.transform.parent = uiTop;
+        go.transform.localScale = Vector3.one;
+		go.GetComponent<NotificationInitializer>().Init(title, spriteName, dark);
+		if(flip){
+			go.transform.localPosition = new Vector3(185f, -80f, -1f);
+		}
+		else{
+			go.transform.localPosition = new Vector3(185f, 80f, -1f);
+		}
+    }
+}

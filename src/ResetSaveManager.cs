@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ResetSaveManager : MonoBehaviour {
+	
+	private void Start() {
+	}
+	
+	private void Update() {
+	}
+}
