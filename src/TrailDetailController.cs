@@ -909,7 +909,7 @@ public class TrailDetailController : MonoBehaviour {
 		}
 		PlayerPrefs.Save();
 		if (!purchase.PurchasedItem.Id.Contains("unlock")) {
-			NotificationManager.Create(LocalizationController.Instance().LocalizedString("LOC_KEY_Trophy_Unlocked"),"trail",false);
+			NotificationManager.Create(LocalizationController.Instance().LocalizedString("LOC_KEY_Menu_TrophyUnlocked"),"trail",false);
 		}
 		controller.HideUBack();
 		Unibiller.onPurchaseCompleteEvent -= IAPPurchaseComplete;
