@@ -141,8 +141,8 @@ public static class Scenes {
 		Resources.Register("Prefabs/PowerupStore", () => {
 			PowerupPurchaseManager store = Add<PowerupPurchaseManager>("PowerupStore", null);
 			store.gameObject.AddComponent<UIPanel>().alpha = 0f;
-			store.priceLabel = Add<UILabel>("PriceLabel", store.transform);
-			store.purchaseLabel = Add<UILabel>("PurchaseLabel", store.transform);
+			store.priceLabel = Add<UILabel>("StorePrice", store.transform);
+			store.purchaseLabel = Add<UILabel>("StorePurchase", store.transform);
 			store.shieldPercLabel = Add<UILabel>("ShieldPercLabel", store.transform);
 			store.timePercLabel = Add<UILabel>("TimePercLabel", store.transform);
 			store.selector = Make("Selector", store.transform, 0f, 0f).gameObject;
