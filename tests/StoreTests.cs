@@ -71,6 +71,7 @@ public class StoreTests {
 		Assert.Null(GameObject.Find("MenuBacker"));
 		Assert.NotNull(GameObject.Find("PauseButton"));
 		Assert.NotNull(GameObject.Find("ZoomButton"));
+		Assert.NotNull(GameObject.Find("HUDLives"));
 		Assert.Equal(1f, Play.Find<UIPanel>("BoardPanel").alpha);
 		Assert.False(PowerupManager.powerupBundleOpen);
 	}
