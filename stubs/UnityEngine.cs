@@ -112,7 +112,20 @@ namespace UnityEngine {
 			bool was = activeInHierarchy;
 			activeSelf = value;
 			if (!was && activeInHierarchy) {
+				Enable();
 				Host.Wake();
+			}
+		}
+
+		// OnEnable again for the components, here and below, that woke before.
+		private void Enable() {
+			foreach (Behaviour b in components.OfType<Behaviour>().Where(b => b.awake).ToList()) {
+				Host.Call(b, "OnEnable", null, false);
+			}
+			foreach (Transform child in transform) {
+				if (child.gameObject.activeSelf) {
+					child.gameObject.Enable();
+				}
 			}
 		}
 
