@@ -16,7 +16,7 @@ public static class Program {
 		PlayerPrefs.Save();
 	}
 
-	private static void Run(string action) {
+	public static void Run(string action) {
 		string[] parts = action.Split(new[] { ':' }, 2);
 		string value = parts.Length > 1 ? parts[1] : null;
 		switch (parts[0]) {

@@ -24,7 +24,7 @@ namespace UnityEngine {
 		}
 
 		public static Object FindObjectOfType(Type type) {
-			return Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c));
+			return Host.Live().FirstOrDefault(c => type.IsInstanceOfType(c));
 		}
 
 		public static void DontDestroyOnLoad(Object target) {
@@ -120,7 +120,7 @@ namespace UnityEngine {
 		// OnEnable again for the components, here and below, that woke before.
 		private void Enable() {
 			foreach (Behaviour b in components.OfType<Behaviour>().Where(b => b.awake).ToList()) {
-				Host.Call(b, "OnEnable", null, false);
+				Host.Call(b, "OnEnable", null);
 			}
 			foreach (Transform child in transform) {
 				if (child.gameObject.activeSelf) {
@@ -131,7 +131,7 @@ namespace UnityEngine {
 
 		public void SendMessage(string methodName, object value = null) {
 			foreach (Component c in components.ToArray()) {
-				Host.Call(c, methodName, value, true);
+				Host.Call(c, methodName, value);
 			}
 		}
 
@@ -228,8 +228,8 @@ namespace UnityEngine {
 		public static void Wake() {
 			foreach (Behaviour b in Live().OfType<Behaviour>().Where(b => !b.awake).ToList()) {
 				b.awake = true;
-				Call(b, "Awake", null, false);
-				Call(b, "OnEnable", null, false);
+				Call(b, "Awake", null);
+				Call(b, "OnEnable", null);
 			}
 		}
 
@@ -239,15 +239,15 @@ namespace UnityEngine {
 			Time.time += deltaTime;
 			foreach (Behaviour b in Live().OfType<Behaviour>().Where(b => !b.started).ToList()) {
 				b.started = true;
-				Call(b, "Start", null, false);
+				Call(b, "Start", null);
 			}
 			foreach (Behaviour b in Live().OfType<Behaviour>().Where(b => b.started).ToList()) {
-				Call(b, "Update", null, false);
+				Call(b, "Update", null);
 			}
 			foreach (Pending p in invokes.Where(p => p.due <= Time.time).ToList()) {
 				invokes.Remove(p);
 				if (p.target.gameObject.activeInHierarchy) {
-					Call(p.target, p.method, null, false);
+					Call(p.target, p.method, null);
 				}
 			}
 			foreach (Pending p in coroutines.ToList()) {
@@ -264,11 +264,11 @@ namespace UnityEngine {
 
 		public static void Pause(bool pause) {
 			foreach (Behaviour b in Live().OfType<Behaviour>().ToList()) {
-				Call(b, "OnApplicationPause", pause, false);
+				Call(b, "OnApplicationPause", pause);
 			}
 		}
 
-		private static IEnumerable<Component> Live() {
+		internal static IEnumerable<Component> Live() {
 			return objects.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components.ToList());
 		}
 
@@ -302,7 +302,7 @@ namespace UnityEngine {
 			return true;
 		}
 
-		internal static void Call(Component c, string methodName, object value, bool withValue) {
+		internal static void Call(Component c, string methodName, object value) {
 			MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (m == null) {
 				return;

@@ -32,15 +32,11 @@ public static class Play {
 	}
 
 	public static void Wait(float seconds) {
-		for (int i = 0; i < Math.Round(seconds * 30f); i++) {
-			Host.Frame(1f / 30f);
-		}
+		Program.Run("wait:" + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public static void Tap(string target, object value = null) {
-		string[] parts = target.Split('.');
-		GameObject.Find(parts[0]).SendMessage(parts[1], value);
-		Host.Frame(1f / 30f);
+		Program.Run(value == null ? target : target + ":" + value);
 	}
 
 	public static T Find<T>(string name) where T : class {

@@ -109,11 +109,11 @@ public class StoreTests {
 		Play.Tap("PowerupManager.ShieldPlusPressed");
 		Play.Wait(0.5f);
 		DeathCollide.deathFinal = true;
-		Input.PressKey(KeyCode.Escape);
+		Program.Run("escape");
 		Play.Wait(0.5f);
 		Assert.NotNull(GameObject.Find("PowerupStore"));
 		DeathCollide.deathFinal = false;
-		Input.PressKey(KeyCode.Escape);
+		Program.Run("escape");
 		Play.Wait(0.5f);
 		Assert.Null(GameObject.Find("PowerupStore"));
 	}

@@ -65,11 +65,8 @@ public class TrailTests {
 	[Fact]
 	public void PreviewFollowsADragAndHidesWithoutTouches() {
 		TrailDetailController detail = Open(2);
-		Input.mousePosition = new Vector3(320f + 284f, 568f, 0f);
-		Input.touches = new Touch[] { new Touch { phase = TouchPhase.Moved } };
-		Play.Wait(1f / 30f);
+		Program.Run("drag:604,568");
 		Assert.Equal(0.5f, detail.trailObject.transform.position.x, 3);
-		Input.touches = new Touch[0];
 		Play.Wait(1f / 30f);
 		Assert.False(detail.trailObject.activeInHierarchy);
 		Assert.Equal(2000f, detail.trailObject.transform.position.x);
