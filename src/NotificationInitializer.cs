@@ -61,7 +61,7 @@ public class NotificationInitializer : MonoBehaviour {
 	}		
 	
 	private void Hide(){
-		TweenAlpha.Begin(gameObject, 0.2f, 1f);
+		TweenAlpha.Begin(gameObject, 0.2f, 0f);
 		if(Application.loadedLevelName == "Menu"){
 			iTween.MoveTo(gameObject, iTween.Hash("islocal", true, "position", new Vector3(0f, 100f, -1f), "time", 0.5f, "easetype", iTween.EaseType.easeInExpo)); 
 		}
