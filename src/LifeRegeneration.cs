@@ -26,25 +26,24 @@ public class LifeRegeneration : MonoBehaviour
 		{
 			return;
 		}
-		this.lives0 = PlayerPrefs.GetInt("Lives");
-		DateTime dateTime = DateTime.ParseExact(PlayerPrefs.GetString("LastLifeIncreasedTime"), "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
-		int secs = Constants.LifeRechargeInSeconds;
+		this.lives = PlayerPrefs.GetInt("Lives");
+		DateTime lastLifeIncreased = DateTime.ParseExact(PlayerPrefs.GetString("LastLifeIncreasedTime"), "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 		DateTime utcNow = DateTime.UtcNow;
-		DateTime t = dateTime.AddSeconds((double)secs);
-		while (PlayerPrefs.GetInt("Lives", Constants.MaxLives) < Constants.MaxLives && t.CompareTo(utcNow) < 0)
+		DateTime nextLife = lastLifeIncreased.AddSeconds(Constants.LifeRechargeInSeconds);
+		while (PlayerPrefs.GetInt("Lives", Constants.MaxLives) < Constants.MaxLives && nextLife.CompareTo(utcNow) < 0)
 		{
 			PlayerPrefs.SetInt("Lives", PlayerPrefs.GetInt("Lives") + 1);
-			PlayerPrefs.SetString("LastLifeIncreasedTime", t.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
-			t = t.AddSeconds((double)secs);
+			PlayerPrefs.SetString("LastLifeIncreasedTime", nextLife.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+			nextLife = nextLife.AddSeconds(Constants.LifeRechargeInSeconds);
 			this.OverchargeCheck();
 		}
 	}
 
 	private void CheckLives()
 	{
-		if (this.lives0 != PlayerPrefs.GetInt("Lives"))
+		if (this.lives != PlayerPrefs.GetInt("Lives"))
 		{
-			this.lives0 = PlayerPrefs.GetInt("Lives");
+			this.lives = PlayerPrefs.GetInt("Lives");
 		}
 		base.Invoke("CheckLives", 1f);
 	}
@@ -65,9 +64,9 @@ public class LifeRegeneration : MonoBehaviour
 			if (DeathCollide.died && !this.checkOnce)
 			{
 				this.checkOnce = true;
-				if (this.lives0 != PlayerPrefs.GetInt("Lives"))
+				if (this.lives != PlayerPrefs.GetInt("Lives"))
 				{
-					this.lives0 = PlayerPrefs.GetInt("Lives");
+					this.lives = PlayerPrefs.GetInt("Lives");
 				}
 			}
 			else if (StartPress.pressed)
@@ -75,25 +74,22 @@ public class LifeRegeneration : MonoBehaviour
 				this.checkOnce = false;
 			}
 		}
-		if (this.lives0 < Constants.MaxLives && NetworkManager.UseLiveSystem)
+		if (this.lives < Constants.MaxLives && NetworkManager.UseLiveSystem)
 		{
 			if (this.delayedAwardBundle)
 			{
 				this.delayedAwardBundle = false;
 			}
-			DateTime utcNow = DateTime.UtcNow;
-			TimeSpan t = utcNow.Subtract(DateTime.ParseExact(PlayerPrefs.GetString("LastLifeIncreasedTime"), "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
-			PlayerPrefs.SetInt("SecondsCountdown", Convert.ToInt32(t.TotalSeconds));
-			if (t.TotalSeconds >= (double)Constants.LifeRechargeInSeconds)
+			TimeSpan sinceLastLife = DateTime.UtcNow.Subtract(DateTime.ParseExact(PlayerPrefs.GetString("LastLifeIncreasedTime"), "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+			PlayerPrefs.SetInt("SecondsCountdown", Convert.ToInt32(sinceLastLife.TotalSeconds));
+			if (sinceLastLife.TotalSeconds >= Constants.LifeRechargeInSeconds)
 			{
-				int num = PlayerPrefs.GetInt("Lives");
-				num++;
-				PlayerPrefs.SetInt("Lives", num);
+				PlayerPrefs.SetInt("Lives", PlayerPrefs.GetInt("Lives") + 1);
 				PlayerPrefs.SetString("LastLifeIncreasedTime", DateTime.UtcNow.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 				this.OverchargeCheck();
 			}
 		}
-		else if (this.lives0 >= Constants.MaxLives && NetworkManager.UseLiveSystem && !this.delayedAwardBundle && PlayerPrefs.GetInt("DelayedTinyBundle", 0) > 0)
+		else if (this.lives >= Constants.MaxLives && NetworkManager.UseLiveSystem && !this.delayedAwardBundle && PlayerPrefs.GetInt("DelayedTinyBundle", 0) > 0)
 		{
 			this.delayedAwardBundle = true;
 			PlayerPrefs.SetInt("Lives", PlayerPrefs.GetInt("Lives", Constants.MaxLives) + PlayerPrefs.GetInt("DelayedTinyBundle", 0) * 40);
@@ -107,12 +103,12 @@ public class LifeRegeneration : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("Lives", Constants.MaxLives);
 		}
-		this.lives0 = PlayerPrefs.GetInt("Lives");
+		this.lives = PlayerPrefs.GetInt("Lives");
 	}
 
 	private bool fireOnce;
 
-	private int lives0;
+	private int lives;
 
 	private bool checkOnce;
 
