@@ -204,18 +204,18 @@ public class TrailDetailController : MonoBehaviour {
 				descLabel.text = descLabel.text.Replace("<CHAPTER_NUMBER>", "4");
 				break;
 			case 9:
-				float ratio = (((float)PlayerPrefs.GetInt("TotalBronze", 0)+(float)PlayerPrefs.GetInt("TotalSilver", 0)+(float)PlayerPrefs.GetInt("TotalGold", 0))/120f);
-				var ratioNum = (int)Mathf.RoundToInt(ratio*100f);
+				float ratio = (PlayerPrefs.GetInt("TotalBronze", 0)+PlayerPrefs.GetInt("TotalSilver", 0)+PlayerPrefs.GetInt("TotalGold", 0))/120f;
+				var ratioNum = Mathf.RoundToInt(ratio*100f);
 				descLabel.text = LocalizationController.Instance().LocalizedString(TrailPanelController.trailJSON["data"]["trails"][j]["lockeddesc"])+" [fff151]("+ratioNum+"%)[-]";
 				break;
 			case 10:
-				float ratio2 = (((float)PlayerPrefs.GetInt("TotalSilver", 0)+(float)PlayerPrefs.GetInt("TotalGold", 0))/120f);
-				var ratioNum2 = (int)Mathf.RoundToInt(ratio2*100f);
+				float ratio2 = (PlayerPrefs.GetInt("TotalSilver", 0)+PlayerPrefs.GetInt("TotalGold", 0))/120f;
+				var ratioNum2 = Mathf.RoundToInt(ratio2*100f);
 				descLabel.text = LocalizationController.Instance().LocalizedString(TrailPanelController.trailJSON["data"]["trails"][j]["lockeddesc"])+" [fff151]("+ratioNum2+"%)[-]";
 				break;
 			case 11:
-				float ratio3 = (((float)PlayerPrefs.GetInt("TotalGold", 0))/120f);
-				var ratioNum3 = (int)Mathf.RoundToInt(ratio3*100f);
+				float ratio3 = PlayerPrefs.GetInt("TotalGold", 0)/120f;
+				var ratioNum3 = Mathf.RoundToInt(ratio3*100f);
 				descLabel.text = LocalizationController.Instance().LocalizedString(TrailPanelController.trailJSON["data"]["trails"][j]["lockeddesc"])+" [fff151]("+ratioNum3+"%)[-]";
 				break;
 			case 12:
@@ -235,20 +235,20 @@ public class TrailDetailController : MonoBehaviour {
 				descLabel.text = descLabel.text.Replace("<CHAPTER_NUMBER>", "5");
 				break;
 			case 19:
-				float ratio5 = ((float)PlayerPrefs.GetInt("WallDeaths", 0)/250f);
-				var ratioNum5 = (int)Mathf.RoundToInt(ratio5*100f);
+				float ratio5 = PlayerPrefs.GetInt("WallDeaths", 0)/250f;
+				var ratioNum5 = Mathf.RoundToInt(ratio5*100f);
 				descLabel.text = LocalizationController.Instance().LocalizedString(TrailPanelController.trailJSON["data"]["trails"][j]["lockeddesc"])+" [fff151]("+ratioNum5+"%)[-]";
 				descLabel.text = descLabel.text.Replace("<DEATH_AMOUNT>", "250");
 				break;
 			case 20:
-				float ratio6 = ((float)PlayerPrefs.GetInt("Deaths", 0)/1000f);
-				var ratioNum6 = (int)Mathf.RoundToInt(ratio6*100f);
+				float ratio6 = PlayerPrefs.GetInt("Deaths", 0)/1000f;
+				var ratioNum6 = Mathf.RoundToInt(ratio6*100f);
 				descLabel.text = LocalizationController.Instance().LocalizedString(TrailPanelController.trailJSON["data"]["trails"][j]["lockeddesc"])+" [fff151]("+ratioNum6+"%)[-]";
 				descLabel.text = descLabel.text.Replace("<DEATH_AMOUNT>", "1,000");
 				break;
 			case 21:
-				float ratio7 = ((float)PlayerPrefs.GetInt("PlayTime", 0)/(18000f));
-				var ratioNum7 = (int)Mathf.RoundToInt(ratio7*100f);
+				float ratio7 = PlayerPrefs.GetInt("PlayTime", 0)/18000f;
+				var ratioNum7 = Mathf.RoundToInt(ratio7*100f);
 				descLabel.text = LocalizationController.Instance().LocalizedString(TrailPanelController.trailJSON["data"]["trails"][j]["lockeddesc"])+" [fff151]("+ratioNum7+"%)[-]";
 				descLabel.text = descLabel.text.Replace("<HOUR_AMOUNT>", "5");
 				break;
@@ -257,8 +257,8 @@ public class TrailDetailController : MonoBehaviour {
 				descLabel.text = descLabel.text.Replace("<CHAPTER_NUMBER>", "3");
 				break;
 			case 24:
-				float ratio8 = ((float)PlayerPrefs.GetInt("TotalAttempts", 0)/1000f);
-				var ratioNum8 = (int)Mathf.RoundToInt(ratio8*100f);
+				float ratio8 = PlayerPrefs.GetInt("TotalAttempts", 0)/1000f;
+				var ratioNum8 = Mathf.RoundToInt(ratio8*100f);
 				descLabel.text = LocalizationController.Instance().LocalizedString(TrailPanelController.trailJSON["data"]["trails"][j]["lockeddesc"])+" [fff151]("+ratioNum8+"%)[-]";
 				descLabel.text = descLabel.text.Replace("<TOTAL_AMOUNT>", "1,000");
 				break;
@@ -325,12 +325,12 @@ public class TrailDetailController : MonoBehaviour {
 		contents["receipt-data"] = System.Convert.ToBase64String(bytesToEncode);
 		Debug.Log(contents.Values);
 		Debug.Log(contents.ToString());
-		JSONNode derp = JSONNode.Parse(contents.ToString());
-		Debug.Log(derp.Value);
-		Debug.Log(derp.ToString());
+		JSONNode receiptJSON = JSONNode.Parse(contents.ToString());
+		Debug.Log(receiptJSON.Value);
+		Debug.Log(receiptJSON.ToString());
 		Dictionary<string,string> header = new Dictionary<string, string>();
 		header["Content-Type"] = "text/json";
-		WWW www = new WWW(url, System.Text.Encoding.UTF8.GetBytes(derp.ToString()), header);
+		WWW www = new WWW(url, System.Text.Encoding.UTF8.GetBytes(receiptJSON.ToString()), header);
 		yield return www;
 		Debug.Log(www.data+" "+www.error+" "+www.text);
 	}
