@@ -12,7 +12,7 @@ public class NotificationManager : MonoBehaviour {
 			flip = true;
 		}
 		
-		Transform uiTop = null;
+		Transform anchor = null;
         if(UICamera.currentCamera == null){
             return;
         }
@@ -20,20 +20,20 @@ public class NotificationManager : MonoBehaviour {
 			
 			if(!flip){
 				if((t.GetComponent<UIAnchor>() != null) && (t.GetComponent<UIAnchor>().side == UIAnchor.Side.Top)){
-					uiTop = t;
+					anchor = t;
 					break;
 				}
 			}
 			else{
 				if((t.GetComponent<UIAnchor>() != null) && (t.GetComponent<UIAnchor>().side == UIAnchor.Side.Bottom)){
-					uiTop = t;
+					anchor = t;
 					break;
 				}
 			}
 		}
 
         GameObject go = (GameObject)Instantiate(Resources.Load("Prefabs/NotificationPanel"));
-        go.transform.parent = uiTop;
+        go.transform.parent = anchor;
         go.transform.localScale = Vector3.one;
 		go.GetComponent<NotificationInitializer>().Init(title, spriteName, dark);
 		if(flip){
