@@ -12,7 +12,7 @@ public static class Scenes {
 		}
 		RegisterPrefabs();
 		Transform root = Make("UIRoot", null, 0f, 0f);
-		root.localScale = Vector3.one * (2f / 1136f);
+		root.localScale = Vector3.one * (2f / Screen.height);
 		Transform ui = Make("Camera", root, 0f, 0f);
 		ui.gameObject.AddComponent<Camera>();
 		ui.gameObject.AddComponent<UICamera>();

@@ -18,7 +18,7 @@ public class LivesTests {
 
 	[Fact]
 	public void CatchUpAtStartGivesOneLifePerRecharge() {
-		Play.Load("Menu", "FirstPlayGiveLives=1", "Lives=1", Play.Ago(2.5 * 1200));
+		Play.Load("Menu", "FirstPlayGiveLives=1", "Lives=1", Play.Ago(2.5 * Constants.LifeRechargeInSeconds));
 		Play.Wait(0.1f);
 		Assert.Equal(3, PlayerPrefs.GetInt("Lives"));
 		Assert.InRange(PlayerPrefs.GetInt("SecondsCountdown"), 599, 601);
@@ -28,7 +28,7 @@ public class LivesTests {
 	public void CatchUpOnResumeStopsAtMaxLives() {
 		Play.Load("Menu", "FirstPlayGiveLives=1", "Lives=1", Play.Ago(10));
 		Play.Wait(0.1f);
-		PlayerPrefs.SetString("LastLifeIncreasedTime", Play.Ago(20 * 1200).Split('=')[1]);
+		PlayerPrefs.SetString("LastLifeIncreasedTime", Play.Ago(20 * Constants.LifeRechargeInSeconds).Split('=')[1]);
 		Host.Pause(false);
 		Play.Wait(0.1f);
 		Assert.Equal(5, PlayerPrefs.GetInt("Lives"));
