@@ -13,7 +13,6 @@ public class MiniMapCameraFollow : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1f);
 		this.target = GameObject.FindGameObjectWithTag("Start");
-		yield break;
 	}
 
 	private void Update()
