@@ -22,8 +22,9 @@ public class GameServer {
 		foreach (string pair in body.Split('&')) {
 			string[] kv = pair.Split('=');
 			if (kv.Length == 2) {
-				Saved[WebUtility.UrlDecode(kv[0])] = WebUtility.UrlDecode(kv[1]);
-				Console.WriteLine("Game server saved " + WebUtility.UrlDecode(kv[0]) + " = " + WebUtility.UrlDecode(kv[1]));
+				string key = WebUtility.UrlDecode(kv[0]), value = WebUtility.UrlDecode(kv[1]);
+				Saved[key] = value;
+				Console.WriteLine("Game server saved " + key + " = " + value);
 			}
 		}
 		context.Response.StatusCode = 200;
